@@ -568,8 +568,8 @@ namespace PRIBEVIO
 
 					switch (key)
 					{
-						case ("HEIGHT_M"): _roomConfig.ScreenWidth_m = value; break;
-						case ("WIDTH_M"): _roomConfig.ScreenHeight_m = value; break;
+						case ("HEIGHT_M"): _roomConfig.ScreenHeight_m = value; break;
+						case ("WIDTH_M"): _roomConfig.ScreenWidth_m = value; break;
 						case ("EYE_HEIGHT_M"): _roomConfig.GolferEyeHeight_m = value; break;
 						case ("NET_WIRE_LATENCY_MS"): _roomConfig.MessageTransferLatency_ms = value; break;
 						//This section is for GC2 deprecation customization
