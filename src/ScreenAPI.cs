@@ -399,12 +399,13 @@ namespace PRIBEVIO
 			{
 				// Each shot gets its own one-shot timer (AutoReset false), so several shots in
 				// quick succession keep separate countdowns. The lambda captures this shot's
-				// compute_data.
+				// compute_data, and the timer is disposed once its impact has been raised.
 				System.Timers.Timer delayTimer = new System.Timers.Timer();
 				delayTimer.AutoReset = false;
 				delayTimer.Enabled = true;
 				delayTimer.Interval = compute_data.TimeToImpactMs;
 				delayTimer.Elapsed += ((object sender, ElapsedEventArgs e) => DelayElapsed(sender, e, compute_data));
+				delayTimer.Elapsed += ((object sender, ElapsedEventArgs e) => delayTimer.Dispose());
 				delayTimer.Start();
 			}
 			else
