@@ -323,7 +323,7 @@ namespace PRIBEVIO
 			if (!_isInitialized)
 				throw new Exception("ScreenAPI.Initialize must be called before attempting to use the ScreenAPI");
 
-			var sw = DateTime.Now;
+			var start = DateTime.Now;
 
 			double[] position = BallStartPositionMeters(model, rightHanded, launch);
 
@@ -375,7 +375,7 @@ namespace PRIBEVIO
 			}
 
 			var end = DateTime.Now;
-			double executionTimeMS = (end - sw).TotalMilliseconds;
+			double executionTimeMS = (end - start).TotalMilliseconds;
 
 			// The countdown starts from the full flight time. It then subtracts the time the shot
 			// has already flown before this call, the configured transfer latency, and the time
