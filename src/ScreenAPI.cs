@@ -265,7 +265,7 @@ namespace PRIBEVIO
 			if (!_isInitialized)
 				throw new Exception("ScreenAPI.Initialize must be called before attempting to use the ScreenAPI");
 
-			Vector start = TeeOffsetMeters(model, rightHanded);
+			Vector start = DeviceRoomOffsetMeters(model, rightHanded);
 			start += TeePunchOffsetMeters(model, rightHanded, launch);
 			return new double[] { start.X, start.Y, start.Z };
 		}
@@ -463,7 +463,7 @@ namespace PRIBEVIO
 		}
 
 		//This function reports the translation from the center of the screen to the device in meters
-		private Vector TeeOffsetMeters(Model model, bool rightHanded)
+		private Vector DeviceRoomOffsetMeters(Model model, bool rightHanded)
 		{
 			switch (model)
 			{
